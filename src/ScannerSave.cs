@@ -114,8 +114,7 @@ namespace GarleTra
         scanErrors.ModelName = originalName;
         // BitConverter reads the four bytes in machine byte order; on little-endian Windows the
         // first byte is the least significant. For example { 0x10, 0x27, 0x00, 0x00 } gives 10000.
-        // Scan length is built from scanLength2 to scanLength5 only.
-        int scanSetting = BitConverter.ToInt32(new byte[] { slave.scanLength2, slave.scanLength3, slave.scanLength4, slave.scanLength5 }, 0);
+        int scanSetting = BitConverter.ToInt32(new byte[] { slave.scanLength1, slave.scanLength2, slave.scanLength3, slave.scanLength4 }, 0);
         scanErrors.scanLength = scanSetting.ToString();
         // The scan count follows the same four-byte rule as the scan length. Values of 0x80000000
         // or more show up as negative numbers.
@@ -706,8 +705,7 @@ namespace GarleTra
           file.WriteLine(Resource.ScanLengthText + ": " + scanErrors.scanLength);
           file.WriteLine(Resource.CopiesText + ": " + scanErrors.noOfCopies);
           file.WriteLine(Resource.ScanText + ": " + scanErrors.noOfScans);
-          // This label is followed by a space, not a colon like the other lines.
-          file.WriteLine(Resource.FirmwareText + " " + scanErrors.fwVersion);
+          file.WriteLine(Resource.FirmwareText + ": " + scanErrors.fwVersion);
           file.WriteLine(Resource.ScanDirectoryText + ": " + Operation.GetScanDirectory());
           file.WriteLine();
           file.WriteLine("Errors");
