@@ -54,8 +54,9 @@ namespace GarleTra
     }
 
     /// <summary>
-    /// Hides the lower list and its buttons so they show again only after a scanner row is clicked.
-    /// This means Save and Select cannot be used until the list holds data.
+    /// Empties both lists and hides the lower one and its buttons, so they show again only after a
+    /// new status is listed and its row is clicked. This means Save and Select cannot be used until
+    /// the list holds data.
     /// </summary>
     public void ResetScanPage()
     {
@@ -64,6 +65,9 @@ namespace GarleTra
       scanErrors.errorList = null;
       // ItemsSource must be cleared before Items.Clear(). WPF throws InvalidOperationException
       // when Items is changed while ItemsSource is set.
+      ScannerInfoListbox.ClearValue(ItemsControl.ItemsSourceProperty);
+      ScannerInfoListbox.Items.Clear();
+      scanItems.Clear();
       ListListView.ClearValue(ItemsControl.ItemsSourceProperty);
       ListListView.Items.Clear();
       listItems.Clear();
