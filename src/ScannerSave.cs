@@ -672,10 +672,9 @@ namespace GarleTra
         {
           // The file name is fixed as scannerInfo.txt in the scan folder; the filename dialog only
           // acts as an OK/cancel step here.
-          bool flag = File.Exists(Path.Combine(Operation.GetScanDirectory(), "scannerInfo.txt"));
           // The user is asked only when the file already exists. Cancelling leaves the old file as
           // it was.
-          if (flag == true)
+          if (File.Exists(Path.Combine(Operation.GetScanDirectory(), "scannerInfo.txt")))
           {
             using (OverwriteFile overwriteFile = new OverwriteFile())
             {
